@@ -58,8 +58,6 @@ public class ShopItem : MonoBehaviour
 
     void Start()
     {
-        // AssignValues runs before StateCheck sets index, so the ability count key reads index as
-        // set in the inspector rather than from the asset.
         AssignValues();
         StateCheck();
     }
@@ -122,7 +120,7 @@ public class ShopItem : MonoBehaviour
             shopImage.sprite = _ability._abilityImage;
             defence.fillAmount = _ability._damage;
             price = _ability._price;
-            abilityCount.text = PlayerPrefs.GetInt("Ability" + index + "Count").ToString();
+            abilityCount.text = PlayerPrefs.GetInt("Ability" + (int)_ability._ability + "Count").ToString();
         }
     }
 
