@@ -88,9 +88,9 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) => played.Add(clip.name);
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { CancelOnInput }
 
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieScalingMode { AspectFit }
 
     public static class Handheld
     {
@@ -111,14 +111,9 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int width, height, depth;
+        public int width, height;
 
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) => (this.width, this.height) = (width, height);
     }
 
     public class Camera : Component
