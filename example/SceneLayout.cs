@@ -113,9 +113,8 @@ public static class SceneLayout
     /// <summary>A wolf, or with dragon set a dragon with its fire breath, that the camera rig can follow.</summary>
     public static WolfAI Companion(string name, Vector3 position, bool dragon)
     {
-        var go = new GameObject(name);
-        go.transform.position = position;
-        var agent = go.AddComponent<NavMeshAgent>();
+        var agent = Add<NavMeshAgent>(name, position);
+        var go = agent.gameObject;
         var anim = go.AddComponent<Animator>();
         var howl = go.AddComponent<AudioSource>();
         howl.clip = new AudioClip { name = "howl" };
