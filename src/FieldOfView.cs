@@ -261,9 +261,8 @@ public class FieldOfView : MonoBehaviour
                 {
                     if (target.tag == "Treasure")
                     {
-                        // Returns from the whole scan, not just this target, so targets after a
-                        // chest in the collider array are not added this tick.
-                        return;
+                        // Chests are left out of the enemy lists.
+                        continue;
                     }
                     
                     enemies.Add(target);

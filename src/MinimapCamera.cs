@@ -31,4 +31,8 @@ public class MinimapCamera : MonoBehaviour
         
         transform.position = Target.position+offset; 
     }
+    void OnDestroy()
+    {
+        snapshot.Release();
+    }
 }

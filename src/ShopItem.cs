@@ -175,10 +175,11 @@ public class ShopItem : MonoBehaviour
 
     public void CheckItemState(bool isAbility)
     {
-        // Any nonzero count counts as owned; the count label is only refreshed when positive.
+        // Any nonzero count counts as owned.
         if (PlayerPrefs.GetInt(_itemType.ToString() + index + "Count") == 0)
         {
             itemState = ItemState.NotPurchased;
+            abilityCount.text = "0";
             stateImage.color = notPurchasedColor;
         }
         else

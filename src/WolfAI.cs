@@ -85,7 +85,7 @@ public class WolfAI : MonoBehaviour
             if (!isDead)
             {
 
-                Physics.Raycast(eyes.position, eyes.forward, out hit, (int)animalLoS);
+                Physics.Raycast(eyes.position, eyes.forward, out hit, Mathf.Infinity, animalLoS);
                 if (hit.collider && hit.collider.tag == "Animal")
                 {
                     ChangeState(State.Attack);
@@ -133,7 +133,7 @@ public class WolfAI : MonoBehaviour
                 }
                 else if (currentState == State.Attack) //attacking
                 {
-                    if (enemy.isAlive)
+                    if (enemy != null && enemy.isAlive)
                     {
                         target = enemy.transform;
                         transform.rotation = Quaternion.LookRotation((target.position - transform.position).normalized);
@@ -142,11 +142,11 @@ public class WolfAI : MonoBehaviour
                             ChangeState(State.FollowEnemy);
                         }
                     }
-                    else
+                    else if (!hit.collider || hit.collider.tag != "Animal")
                     {
                         ChangeState(State.Follow);
                     }
-                    attacking = false;
+                    attacking = true;
                 }
                 else if (currentState == State.Dead)
                 {
@@ -264,7 +264,7 @@ public class WolfAI : MonoBehaviour
         {
             // Every collider on this mask must carry an Animal, since its eyes are read unchecked.
             eyes.LookAt(c.GetComponent<Animal>().eyes.position);
-            Physics.Raycast(eyes.position, eyes.forward, out hit, (int)animalLoS);
+            Physics.Raycast(eyes.position, eyes.forward, out hit, Mathf.Infinity, animalLoS);
             if (hit.collider)
             {
                 print("Animal Detected now");
@@ -281,7 +281,7 @@ public class WolfAI : MonoBehaviour
             // Aims the eyes at each candidate so the forward ray tests line of sight to it; the
             // last candidate to pass sets enemy.
             eyes.LookAt(c.GetComponent<Enemy>().eyes.position);
-            Physics.Raycast(eyes.position, eyes.forward, out hit, (int)enemyLoS);
+            Physics.Raycast(eyes.position, eyes.forward, out hit, Mathf.Infinity, enemyLoS);
             if (hit.collider && hit.collider.tag == "Enemy")
             {
                 enemy = hit.transform.GetComponent<Enemy>();

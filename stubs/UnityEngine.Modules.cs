@@ -28,9 +28,9 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) =>
             Cast(origin, direction, maxDistance, layerMask).collider;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            hitInfo = Cast(origin, direction, maxDistance, ~0);
+            hitInfo = Cast(origin, direction, maxDistance, layerMask);
             return hitInfo.collider;
         }
 
@@ -114,6 +114,7 @@ namespace UnityEngine
         public int width, height;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) => (this.width, this.height) = (width, height);
+        public void Release() { }
     }
 
     public class Camera : Component

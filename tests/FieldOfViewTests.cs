@@ -41,14 +41,14 @@ public class FieldOfViewTests : SceneTest
     }
 
     [Fact]
-    public void Scan_TreasureEndsThePass()
+    public void Scan_LeavesOutTreasureAndGoesOn()
     {
         SceneLayout.TreasureBox(new Vector3(0, 0, 3));
-        SceneLayout.Enemy("Front", new Vector3(0, 0, 5));
+        var front = SceneLayout.Enemy("Front", new Vector3(0, 0, 5));
 
         SceneLoop.Step(.2f);
 
-        Assert.Empty(fov.enemies);
+        Assert.Equal(new[] { front.transform }, fov.enemies);
     }
 
     [Fact]

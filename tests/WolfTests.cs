@@ -101,12 +101,25 @@ public class WolfTests : SceneTest
     }
 
     [Fact]
-    public void Fight_AttacksAnAnimalInSight()
+    public void Fight_SeesAnEnemyPastThePlayer()
     {
         var wolf = Companion(2);
-        SceneLayout.Animal("Deer", new Vector3(1.5f, 0, 4));
+        var enemy = SceneLayout.Enemy("Enemy", new Vector3(-2.5f, 0, 0));
 
         Assert.True(Until(() => wolf.currentState == State.Attack));
+        Assert.Same(enemy, wolf.enemy);
+    }
+
+    [Fact]
+    public void Fight_AttacksAnAnimalWhileInSight()
+    {
+        var wolf = Companion(2);
+        var deer = SceneLayout.Animal("Deer", new Vector3(1.5f, 0, 4));
+
+        Assert.True(Until(() => wolf.currentState == State.Attack));
+        Assert.False(Until(() => wolf.currentState != State.Attack, 1f));
+        deer.gameObject.SetActive(false);
+        Assert.True(Until(() => wolf.currentState == State.Follow));
     }
 
     [Theory]
