@@ -50,7 +50,7 @@ public static class Program
 
         Console.WriteLine("\n== Splash and minimap");
         Console.WriteLine($"movies played: {string.Join(", ", Handheld.moviesPlayed)}");
-        var texture = (RenderTexture)minimap.GetComponent<Camera>().targetTexture;
+        var texture = minimap.GetComponent<Camera>().targetTexture;
         Console.WriteLine($"minimap texture {texture.width}x{texture.height}, shown: {minimap.minimapTexture.texture == texture}, camera at {minimap.transform.position}");
 
         Console.WriteLine("\n== Shop");

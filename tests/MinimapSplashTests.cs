@@ -11,7 +11,7 @@ public class MinimapSplashTests : SceneTest
         minimap.aspX = 2f;
         SceneLoop.Step(.02f);
 
-        var texture = (RenderTexture)minimap.GetComponent<Camera>().targetTexture;
+        var texture = minimap.GetComponent<Camera>().targetTexture;
         Assert.Equal((300, 300), (texture.width, texture.height));
         Assert.Same(texture, minimap.minimapTexture.texture);
         Assert.Equal(2f, minimap.GetComponent<Camera>().aspect);
